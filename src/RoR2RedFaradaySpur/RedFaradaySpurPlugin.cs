@@ -1,7 +1,6 @@
 using BepInEx;
 using BepInEx.Configuration;
 using BepInEx.Bootstrap;
-using ItemQualities.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
