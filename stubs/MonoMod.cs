@@ -60,8 +60,9 @@ namespace MonoMod.RuntimeDetour
 		// Repatches the method with one transpiler that runs every manipulator added to it.
 		public ILHook(MethodBase method, ILContext.Manipulator manipulator)
 		{
-			manipulators[method] = manipulators.GetValueOrDefault(method) + manipulator;
-			harmony.Unpatch(method, HarmonyPatchType.Transpiler, harmony.Id);
+			if (manipulators.TryGetValue(method, out ILContext.Manipulator earlier))
+				harmony.Unpatch(method, HarmonyPatchType.Transpiler, harmony.Id);
+			manipulators[method] = earlier + manipulator;
 			harmony.Patch(method, transpiler: new HarmonyMethod(typeof(ILHook).GetMethod(nameof(Transpiler), BindingFlags.Static | BindingFlags.NonPublic)));
 		}
 
