@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using BepInEx.Bootstrap;
 using ItemQualities;
@@ -38,6 +39,19 @@ public class PluginTests
 		Assert.All(ItemCatalog.itemDefs, itemDef => Assert.Equal(ItemTier.Tier2, itemDef._itemTierDef.tier));
 		Assert.All(ItemCatalog.itemDefs, itemDef => Assert.Equal(128, itemDef.pickupIconSprite.texture.width));
 		Assert.Equal(5, ItemCatalog.itemDefs.Length);
+
+		// Without the icons folder the catalog still loads and the icons stay.
+		string icons = Path.Combine(Path.GetDirectoryName(typeof(RedFaradaySpurPlugin).Assembly.Location), "icons");
+		Directory.Move(icons, icons + ".away");
+		try
+		{
+			ItemCatalog.Init(ItemCatalog.itemDefs);
+		}
+		finally
+		{
+			Directory.Move(icons + ".away", icons);
+		}
+		Assert.All(ItemCatalog.itemDefs, itemDef => Assert.Equal(128, itemDef.pickupIconSprite.texture.width));
 	}
 
 	[Fact]

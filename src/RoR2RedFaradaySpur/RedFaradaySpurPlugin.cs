@@ -289,9 +289,9 @@ namespace RoR2RedFaradaySpur
 				}
 				return false;
 			}
-			catch (FileNotFoundException)
+			catch (Exception e) when (e is IOException or UnauthorizedAccessException)
 			{
-				Log.Error("file " + Path.Combine(folder, filename) + " not found");
+				Log.Error("file " + Path.Combine(folder, filename) + " could not be read: " + e.Message);
 				return false;
 			}
 		}
