@@ -278,13 +278,13 @@ namespace RoR2RedFaradaySpur
 			{
 				using Stream stream = File.OpenRead(Path.Combine(Path.GetDirectoryName(Instance.Info.Location), folder, filename));
 				// Size is placeholder; LoadImage resizes the texture to the decoded image.
-				Texture2D texture2D = new(0, 0);
-				byte[] array = new byte[stream.Length];
-				_ = stream.Read(array, 0, (int)stream.Length);
-				if (texture2D.LoadImage(array))
+				Texture2D texture = new(0, 0);
+				byte[] imageData = new byte[stream.Length];
+				_ = stream.Read(imageData, 0, (int)stream.Length);
+				if (texture.LoadImage(imageData))
 				{
 					// Pivot at the bottom-left corner.
-					sprite = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0f, 0f));
+					sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0f, 0f));
 					return true;
 				}
 				return false;
