@@ -30,8 +30,8 @@ namespace RoR2RedFaradaySpur
 		internal static void SetQualityTiers()
 		{
 			// All four quality variants share the base item's new tier, Tier2.
-			ItemQualities.ItemQualityGroup iqgJumpDamageStrike = ItemQualitiesContent.ItemQualityGroups.JumpDamageStrike;
-			ItemTierDef itemTierDef = RoR2.ItemTierCatalog.GetItemTierDef(ItemTier.Tier2);
+			ItemQualityGroup iqgJumpDamageStrike = ItemQualitiesContent.ItemQualityGroups.JumpDamageStrike;
+			ItemTierDef itemTierDef = ItemTierCatalog.GetItemTierDef(ItemTier.Tier2);
 
 			iqgJumpDamageStrike.GetItemDef(QualityTier.Uncommon)._itemTierDef = itemTierDef;
 			iqgJumpDamageStrike.GetItemDef(QualityTier.Rare)._itemTierDef = itemTierDef;
@@ -42,7 +42,7 @@ namespace RoR2RedFaradaySpur
 		[MethodImpl(MethodImplOptions.NoOptimization | MethodImplOptions.NoInlining)]
 		internal static void SetQualityIcons()
 		{
-			ItemQualities.ItemQualityGroup iqgJumpDamageStrike = ItemQualitiesContent.ItemQualityGroups.JumpDamageStrike;
+			ItemQualityGroup iqgJumpDamageStrike = ItemQualitiesContent.ItemQualityGroups.JumpDamageStrike;
 
 			// A missing or unreadable icon file leaves that variant's existing sprite in place.
 			if (GetSpriteFromFile("icons", "texJumpDamageStrikeUncommon_new.png", out Sprite uncommonIcon))

@@ -187,11 +187,11 @@ namespace RoR2RedFaradaySpur
 		private void On_ItemCatalog_SetItemDefs(On.RoR2.ItemCatalog.orig_SetItemDefs orig, ItemDef[] newItemDefs)
 		{
 			// Must precede orig so the catalog registers the item under Tier2.
-			RoR2.DLC3Content.Items.JumpDamageStrike._itemTierDef = ItemTierCatalog.GetItemTierDef(ItemTier.Tier2);
+			DLC3Content.Items.JumpDamageStrike._itemTierDef = ItemTierCatalog.GetItemTierDef(ItemTier.Tier2);
 
 			if (GetSpriteFromFile("icons", "texJumpDamageStrike_new.png", out Sprite icon))
 			{
-				RoR2.DLC3Content.Items.JumpDamageStrike.pickupIconSprite = icon;
+				DLC3Content.Items.JumpDamageStrike.pickupIconSprite = icon;
 			}
 
 			if (ItemQualitiesLoaded)
